@@ -29,83 +29,89 @@ namespace SIDCmd
             HashSet<int> onsoma = new HashSet<int>();
             System.Collections.Hashtable themap_parameter = new System.Collections.Hashtable();
 
-            while ((line = streamReader.ReadLine()) != null)
+            try
             {
-                if (bheader)
+                while ((line = streamReader.ReadLine()) != null)
                 {
-                    headers = line.Split(',');
-                    bheader = false;
-                    columnNumber = headers.Length;
-                    for (int i = 0; i < columnNumber; i++)
+                    if (bheader)
                     {
-                        string header = headers[i];
-                        // map
-                        if (header.IndexOf('/') > 0) // parameters and arguments
+                        headers = line.Split(',');
+                        bheader = false;
+                        columnNumber = headers.Length;
+                        for (int i = 0; i < columnNumber; i++)
                         {
-                            String[] hdrdual = header.Split('/');
-                            MsmParaPair pair = new MsmParaPair(hdrdual[1], hdrdual[0]);
-                            // Hashtable.Add throws on a duplicate key, so two slash headers with
-                            // the same parameter part stop the parse.
-                            themap.Add(hdrdual[1], pair);
-                            themap_parameter.Add(i, hdrdual[1]);
-                            continue;
-                        }
-                        if (themap2d.Contains(header)) // In the case of multiple dimensions of the same item
-                        {
-                            onsoma.Add(i);
-                        }
-                        else
-                        {
-                            // alter
-                            bool altern2d = false;
-                            // Needs "_alter" after the first character; a header that starts with
-                            // it stays an ordinary column.
-                            if (header.IndexOf("_alter") > 0)
+                            string header = headers[i];
+                            // map
+                            if (header.IndexOf('/') > 0) // parameters and arguments
                             {
-                                altern2d = true;
+                                String[] hdrdual = header.Split('/');
+                                MsmParaPair pair = new MsmParaPair(hdrdual[1], hdrdual[0]);
+                                // Hashtable.Add throws on a duplicate key, so two slash headers with
+                                // the same parameter part stop the parse.
+                                themap.Add(hdrdual[1], pair);
+                                themap_parameter.Add(i, hdrdual[1]);
+                                continue;
                             }
-                            MsmParaColumn pColumn = new MsmParaColumn(header, altern2d);
-                            allColumns.Add(pColumn);
-                            themap2d.Add(header);
-                        }
-                    }
-                }
-                else
-                {
-                    values = line.Split(',');
-                    // j counts only kept columns, so it tracks allColumns while i walks every cell
-                    // of the line.
-                    int j = 0;
-                    for (int i = 0; i < columnNumber; i++)
-                    {
-                        // A row shorter than the header line throws IndexOutOfRange here; extra
-                        // cells past the header count are ignored.
-                        if ((!(onsoma.Contains(i))) && (!(themap_parameter.Contains(i))) && (allColumns.Count > j) )
-                        {
-                            if (allColumns[j]._alter)
+                            if (themap2d.Contains(header)) // In the case of multiple dimensions of the same item
                             {
-                                allColumns[j]._value.Add("null");
-                                allColumns[j]._altervalue.Add(values[i]);
+                                onsoma.Add(i);
                             }
                             else
                             {
-                                allColumns[j]._value.Add(values[i]);
+                                // alter
+                                bool altern2d = false;
+                                // Needs "_alter" after the first character; a header that starts with
+                                // it stays an ordinary column.
+                                if (header.IndexOf("_alter") > 0)
+                                {
+                                    altern2d = true;
+                                }
+                                MsmParaColumn pColumn = new MsmParaColumn(header, altern2d);
+                                allColumns.Add(pColumn);
+                                themap2d.Add(header);
                             }
-                            j++;
                         }
-                        if (themap_parameter.Contains(i))
+                    }
+                    else
+                    {
+                        values = line.Split(',');
+                        // j counts only kept columns, so it tracks allColumns while i walks every cell
+                        // of the line.
+                        int j = 0;
+                        for (int i = 0; i < columnNumber; i++)
                         {
-                            string param = (string)themap_parameter[i];
-                            if (themap.Contains(param)) 
+                            // A row shorter than the header line throws IndexOutOfRange here; extra
+                            // cells past the header count are ignored.
+                            if ((!(onsoma.Contains(i))) && (!(themap_parameter.Contains(i))) && (allColumns.Count > j) )
                             {
-                                ((MsmParaPair)themap[param])._value.Add(values[i]);
+                                if (allColumns[j]._alter)
+                                {
+                                    allColumns[j]._value.Add("null");
+                                    allColumns[j]._altervalue.Add(values[i]);
+                                }
+                                else
+                                {
+                                    allColumns[j]._value.Add(values[i]);
+                                }
+                                j++;
+                            }
+                            if (themap_parameter.Contains(i))
+                            {
+                                string param = (string)themap_parameter[i];
+                                if (themap.Contains(param)) 
+                                {
+                                    ((MsmParaPair)themap[param])._value.Add(values[i]);
+                                }
                             }
                         }
                     }
                 }
             }
-            streamReader.Close();
-            fileStream.Close();
+            finally
+            {
+                streamReader.Close();
+                fileStream.Close();
+            }
 
             return allColumns;
         }
