@@ -18,7 +18,7 @@ namespace SIDCmd
         public static RadfAppCli _radfAppCli;
         public static RadfAcisCli _radfAcisCli;
         public static RadfForcelinkCli _radfForceLinkCli;
-        public static RadfJsCli _radfRadfJsCli;
+        public static RadfJsCli _radfJsCli;
         public static RadfModelingCli _radfModelingCli;
         public static RadfSketchCli _radfSketchCli;
         /// <summary>
@@ -27,14 +27,6 @@ namespace SIDCmd
         /// </summary>
         static void Main(string[] args)
         {
-            int d_argc = 0;
-            foreach (string str in args)
-            {
-                d_argc = d_argc + 1;
-            }
-
-            
-
             MsmLogger logger = new MsmLogger();
 
             string strInput = "";
@@ -45,12 +37,12 @@ namespace SIDCmd
             {
                 if (str == "-file")
                 {
-					if (i + 1 < d_argc)
+					if (i + 1 < args.Length)
 						strInput = args[i + 1];
 				}
 				else if (str == "-r")
 				{
-                    if (i + 1 < d_argc)
+                    if (i + 1 < args.Length)
                         iRow = int.Parse(args[i + 1]);
                 }
 
@@ -72,7 +64,7 @@ namespace SIDCmd
                 _radfAppCli = new RadfAppCli();
                 _radfAcisCli = new RadfAcisCli();
                 _radfForceLinkCli = new RadfForcelinkCli();
-                _radfRadfJsCli = new RadfJsCli();
+                _radfJsCli = new RadfJsCli();
                 _radfModelingCli = new RadfModelingCli();
                 _radfSketchCli = new RadfSketchCli();
                 logger.logging(strLog, "Init");
