@@ -10,10 +10,10 @@ namespace SIDCmd
     {
         /// <summary>
         /// Reads the first line as headers and every later line as one data row, split on plain
-        /// commas with no quoting. Slash headers go into themap keyed by parameter and get no
+        /// commas with no quoting. Slash headers go into parameterMap keyed by parameter and get no
         /// column; repeated headers are kept only once, and their later cells are skipped.
         /// </summary>
-        public static List<MsmParaColumn> ParseCsv(string filePath, System.Collections.Hashtable themap)
+        public static List<MsmParaColumn> ParseCsv(string filePath, System.Collections.Hashtable parameterMap)
         {
             List<MsmParaColumn> allColumns = new List<MsmParaColumn>();
             FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
@@ -25,9 +25,9 @@ namespace SIDCmd
 
             int columnNumber = 0;
             bool bheader = true;
-            HashSet<string> themap2d = new HashSet<string>();
-            HashSet<int> onsoma = new HashSet<int>();
-            System.Collections.Hashtable themap_parameter = new System.Collections.Hashtable();
+            HashSet<string> keptHeaders = new HashSet<string>();
+            HashSet<int> duplicateColumns = new HashSet<int>();
+            System.Collections.Hashtable parameterColumns = new System.Collections.Hashtable();
 
             try
             {
@@ -44,31 +44,31 @@ namespace SIDCmd
                             // map
                             if (header.IndexOf('/') > 0) // parameters and arguments
                             {
-                                String[] hdrdual = header.Split('/');
-                                MsmParaPair pair = new MsmParaPair(hdrdual[1], hdrdual[0]);
+                                String[] headerParts = header.Split('/');
+                                MsmParaPair pair = new MsmParaPair(headerParts[1], headerParts[0]);
                                 // Hashtable.Add throws on a duplicate key, so two slash headers with
                                 // the same parameter part stop the parse.
-                                themap.Add(hdrdual[1], pair);
-                                themap_parameter.Add(i, hdrdual[1]);
+                                parameterMap.Add(headerParts[1], pair);
+                                parameterColumns.Add(i, headerParts[1]);
                                 continue;
                             }
-                            if (themap2d.Contains(header)) // In the case of multiple dimensions of the same item
+                            if (keptHeaders.Contains(header)) // In the case of multiple dimensions of the same item
                             {
-                                onsoma.Add(i);
+                                duplicateColumns.Add(i);
                             }
                             else
                             {
                                 // alter
-                                bool altern2d = false;
+                                bool isAlter = false;
                                 // Needs "_alter" after the first character; a header that starts with
                                 // it stays an ordinary column.
                                 if (header.IndexOf("_alter") > 0)
                                 {
-                                    altern2d = true;
+                                    isAlter = true;
                                 }
-                                MsmParaColumn pColumn = new MsmParaColumn(header, altern2d);
+                                MsmParaColumn pColumn = new MsmParaColumn(header, isAlter);
                                 allColumns.Add(pColumn);
-                                themap2d.Add(header);
+                                keptHeaders.Add(header);
                             }
                         }
                     }
@@ -82,7 +82,7 @@ namespace SIDCmd
                         {
                             // A row shorter than the header line throws IndexOutOfRange here; extra
                             // cells past the header count are ignored.
-                            if ((!(onsoma.Contains(i))) && (!(themap_parameter.Contains(i))) && (allColumns.Count > j) )
+                            if ((!(duplicateColumns.Contains(i))) && (!(parameterColumns.Contains(i))) && (allColumns.Count > j) )
                             {
                                 if (allColumns[j]._alter)
                                 {
@@ -95,12 +95,12 @@ namespace SIDCmd
                                 }
                                 j++;
                             }
-                            if (themap_parameter.Contains(i))
+                            if (parameterColumns.Contains(i))
                             {
-                                string param = (string)themap_parameter[i];
-                                if (themap.Contains(param)) 
+                                string param = (string)parameterColumns[i];
+                                if (parameterMap.Contains(param)) 
                                 {
-                                    ((MsmParaPair)themap[param])._value.Add(values[i]);
+                                    ((MsmParaPair)parameterMap[param])._value.Add(values[i]);
                                 }
                             }
                         }

@@ -71,8 +71,8 @@ namespace SIDCmd
                 return "";
             }
 
-            Hashtable themap = new Hashtable();
-            List < MsmParaColumn> allcolumns = CsvFileHelper.ParseCsv(filename, themap);
+            Hashtable parameterMap = new Hashtable();
+            List < MsmParaColumn> allcolumns = CsvFileHelper.ParseCsv(filename, parameterMap);
 
             // Row count is taken from the first column; every column has one value per row, so any
             // column would give the same.
@@ -150,9 +150,9 @@ namespace SIDCmd
                             {
                                 string partnumber_text = split_partnumber.Substring(0, num_count);
                                 string partnumber_num = split_partnumber.Substring(num_count, (split_partnumber.Length - num_count));
-                                if(themap.Contains(partnumber_text))
+                                if(parameterMap.Contains(partnumber_text))
                                 {
-                                    Object objsub = (MsmParaPair)themap[partnumber_text];
+                                    Object objsub = (MsmParaPair)parameterMap[partnumber_text];
                                     for (int j = 0; j < allcolumns.Count; j++)
                                     {
                                         if (allcolumns[j]._header == ((MsmParaPair)objsub)._argument)//それぞれの値を参照
