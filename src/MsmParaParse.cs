@@ -77,27 +77,27 @@ namespace SIDCmd
             // Row count is taken from the first column; every column has one value per row, so any
             // column would give the same.
             int DataRowsCount = allcolumns[0]._value.Count;
-            List<MsmParaColumn> alter2ds = new List<MsmParaColumn>();
+            List<MsmParaColumn> alterColumns = new List<MsmParaColumn>();
             for (int i = 0; i < allcolumns.Count; i++)
             {
                 if (allcolumns[i]._alter)
                 {
-                    alter2ds.Add(allcolumns[i]);
+                    alterColumns.Add(allcolumns[i]);
                     // i-- makes up for the removal so the next column is not skipped.
                     allcolumns.RemoveAt(i);
                     i--;
                 }
             }
-            for (int i = 0; i < alter2ds.Count; i++)
+            for (int i = 0; i < alterColumns.Count; i++)
             {
-                string s = alter2ds[i]._header;
-                int alter = s.IndexOf("_alter");
-                if (alter > 0)
+                string s = alterColumns[i]._header;
+                int alterIndex = s.IndexOf("_alter");
+                if (alterIndex > 0)
                 {
                     // 6 is the length of "_alter".
-                    s = s.Remove(alter, 6);
-                    alter2ds[i]._header = s;
-                    bool ontwodee = false;
+                    s = s.Remove(alterIndex, 6);
+                    alterColumns[i]._header = s;
+                    bool merged = false;
                     for (int j = 0; j < allcolumns.Count; j++)
                     {
                         // An alter column that matches a plain column merges into it, so that
@@ -106,29 +106,29 @@ namespace SIDCmd
                         if ( (!allcolumns[j]._alter) && (s == allcolumns[j]._header))
                         {
                             allcolumns[j]._alter = true;
-                            allcolumns[j]._altervalue = alter2ds[i]._altervalue;
-                            ontwodee = true;
+                            allcolumns[j]._altervalue = alterColumns[i]._altervalue;
+                            merged = true;
                         }
                     }
-                    if (!ontwodee)
+                    if (!merged)
                     {
-                        allcolumns.Add(alter2ds[i]);
+                        allcolumns.Add(alterColumns[i]);
                     }
                 }
             }
-            alter2ds.Clear();
+            alterColumns.Clear();
             DataTable data = new DataTable();
 
-            foreach(MsmParaColumn somapi in allcolumns)
+            foreach(MsmParaColumn column in allcolumns)
             {
-                if (somapi._header == "partnumber")
+                if (column._header == "partnumber")
                 {
-                    for (int i = 0; i < somapi._value.Count; i++)
+                    for (int i = 0; i < column._value.Count; i++)
                     {
                         // Each dash-separated piece is cut at its first digit, e.g. "ABC-L10"
                         // gives "L" and "10"; if "L" is a mapped parameter, "10" overwrites the
                         // value of row i in the column named by its argument.
-                        string[] every_partnumber = somapi._value[i].Split('-');
+                        string[] every_partnumber = column._value[i].Split('-');
                         foreach (string split_partnumber in every_partnumber)
                         {
                             int num_count = 0;
@@ -152,13 +152,13 @@ namespace SIDCmd
                                 string partnumber_num = split_partnumber.Substring(num_count, (split_partnumber.Length - num_count));
                                 if(parameterMap.Contains(partnumber_text))
                                 {
-                                    Object objsub = (MsmParaPair)parameterMap[partnumber_text];
+                                    MsmParaPair pair = (MsmParaPair)parameterMap[partnumber_text];
                                     for (int j = 0; j < allcolumns.Count; j++)
                                     {
-                                        if (allcolumns[j]._header == ((MsmParaPair)objsub)._argument)//それぞれの値を参照
+                                        if (allcolumns[j]._header == pair._argument)//それぞれの値を参照
                                         {
                                             allcolumns[j]._value[i] = partnumber_num;
-                                            ((MsmParaPair)objsub)._value[i] = partnumber_num;
+                                            pair._value[i] = partnumber_num;
                                         }
                                     }
                                 }
@@ -188,13 +188,13 @@ namespace SIDCmd
 
             int colCount = data.Columns.Count;
             string partName = null;
-            foreach(MsmParaColumn somapi in allcolumns)
+            foreach(MsmParaColumn column in allcolumns)
             {
-                if (somapi._header == "partnumber")
+                if (column._header == "partnumber")
                 {
                     // With several partnumber columns the last one wins; with none partName stays
                     // null and the file names below get an empty part.
-                    partName = somapi._value[iRow];
+                    partName = column._value[iRow];
                 }
             }
             // The part number becomes a file name, so path characters are refused before any file
@@ -230,12 +230,12 @@ namespace SIDCmd
             }
             strBuff += strVariable;
 
-            string tempFileName = null;
-            foreach(MsmParaColumn somapi in allcolumns)
+            string templateFileName = null;
+            foreach(MsmParaColumn column in allcolumns)
             {
-                if(somapi._header == "modelingTempletFileName")
+                if(column._header == "modelingTempletFileName")
                 {
-                    tempFileName = somapi._value[iRow];
+                    templateFileName = column._value[iRow];
                 }
             }
             StreamReader reader = null;
@@ -244,7 +244,7 @@ namespace SIDCmd
             string strBase = null;
             DirectoryInfo jsBaseDirectory = new DirectoryInfo(file_info.DirectoryName + "\\..\\JS-base");
             // Only the first match is used; with no template file the base section is left empty.
-            FileInfo[] file = jsBaseDirectory.GetFiles(tempFileName + ".js");
+            FileInfo[] file = jsBaseDirectory.GetFiles(templateFileName + ".js");
             if (file.Length != 0)
             {
                 reader = new StreamReader(file[0].FullName, System.Text.Encoding.UTF8);
@@ -285,17 +285,17 @@ namespace SIDCmd
              string strAlterBuf = null;
             DirectoryInfo jsAlterDirectory = new DirectoryInfo(file_info.DirectoryName + "\\..\\JS-alter");
 
-            foreach (MsmParaColumn somapi in allcolumns)
+            foreach (MsmParaColumn column in allcolumns)
             {
-                if (somapi._alter)
+                if (column._alter)
                 {
-                    string alterfilename = somapi._altervalue[iRow];
+                    string alterfilename = column._altervalue[iRow];
                     
                     // Only alter values starting with 'C' pick a piece, read from JS-alter as
                     // header_value.js; anything else adds nothing.
                     if ((alterfilename.Length > 0) && (alterfilename[0] == 'C'))
                     {
-                        string alterfile = somapi._header + "_" + alterfilename + ".js";
+                        string alterfile = column._header + "_" + alterfilename + ".js";
                         FileInfo[] fi = jsAlterDirectory.GetFiles(alterfile);
                         
                         if (fi.Length != 0)
